@@ -1,0 +1,78 @@
+using System;
+using System.Collections.Generic;
+using System.Net.Http;
+using System.Linq;
+namespace JsonHandler
+{
+    public class ExchangeInfo
+    {
+       
+
+        public string Name
+        {
+            get { return _ExchageName; }
+            set { _ExchageName = value; }
+        }
+        private string _ExchageName = "";
+
+        public SortedList<string, string> Pairs = new SortedList<string, string>();
+        public SortedList<string, string> URLs = new SortedList<string, string>();
+        public SortedList<string, string> Mappings = new SortedList<string, string>();
+        public SortedList<string, int> MarketPairs = new SortedList<string, int>();
+        public SortedList<string, int> MultiPairs = new SortedList<string, int>();
+
+
+
+        /// <summary>
+        /// Constructor
+        /// </summary>
+        /// <param name="ExchangeName">Type a 'Exchange Name'.</param>
+        public ExchangeInfo(string ExchangeName)
+        {
+            _ExchageName = ExchangeName;
+        }
+
+        /// <summary>
+        /// Gets prices of selected pairs of an exchange
+        /// </summary>
+        public SortedList<string, decimal[]> GetMultipairsPrices()
+        {
+            SortedList<string, decimal[]> o = new SortedList<string, decimal[]>();
+            TraderProcesses t = new TraderProcesses(this.URLs, this.Mappings);
+            if (URLs.Keys.Contains("tick")) {
+                for (int i = 0; i < MultiPairs.Count; i++)
+                {
+                    decimal[] s = t.GetCurrentPrices(Pairs[MultiPairs.Keys[i].Trim()].Trim());
+
+                    o.Add(MultiPairs.Keys[i].Trim(), s);
+                } }
+            else if (URLs.Keys.Contains("tickFull")) {
+                o = t.GetCurrentPricesAll(this.Pairs, this.MultiPairs);
+            }
+            return o;
+        }
+        /// <summary>
+        /// Get a list of prices for all pairs
+        /// </summary>
+        public SortedList<string, decimal[]> GetActivePairsPrices()
+        {
+            SortedList<string, decimal[]> o = new SortedList<string, decimal[]>();
+            TraderProcesses t = new TraderProcesses(this.URLs, this.Mappings);
+            if (URLs.Keys.Contains("tick")) {
+                for (int i = 0; i < Pairs.Count; i++)
+                {
+                    decimal[] s = t.GetCurrentPrices(Pairs[Pairs.Keys[i].Trim()].Trim());
+
+                    o.Add(Pairs.Keys[i].Trim(), s);
+                } }
+            else if (URLs.Keys.Contains("tickFull")) {
+                throw new Exception("Not implemented");
+            }
+            return o;
+        }
+
+
+
+
+    }
+}
