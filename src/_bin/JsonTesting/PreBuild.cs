@@ -200,7 +200,7 @@ namespace JsonHandler
         public static GlobalSettings LoadSettings()
         {
             GlobalSettings gs = new GlobalSettings();
-            foreach (string entryLine in File.ReadAllLines(AppDomain.CurrentDomain.BaseDirectory + "\\Settings\\Settings.txt"))
+            foreach (string entryLine in File.ReadAllLines(AppDomain.CurrentDomain.BaseDirectory + "/Settings/Settings.txt"))
             {
                 string[] entry = entryLine.Split(new string[] { ":" }, StringSplitOptions.None);
                 if (entry.Length >= 2)
@@ -242,7 +242,7 @@ namespace JsonHandler
                     }
                 }
             }
-            string[] LinesList = File.ReadAllLines(AppDomain.CurrentDomain.BaseDirectory + "\\Settings\\MultiplePairs.txt");
+            string[] LinesList = File.ReadAllLines(AppDomain.CurrentDomain.BaseDirectory + "/Settings/MultiplePairs.txt");
             List<List<string>> outData = GetPossiblePaths(ref gs, LinesList);
             gs.MultiPairs = outData;
             for(int i = 1; i < LinesList.Length;i++)
@@ -256,9 +256,9 @@ namespace JsonHandler
         public static ExchangeInfo GetExcangeInfo(string ExchangeName)
         {
             ExchangeInfo ei = new ExchangeInfo(ExchangeName);
-            string mappings = AppDomain.CurrentDomain.BaseDirectory + "\\Settings\\" + ExchangeName + "JSONMappings.txt";
-            string urls = AppDomain.CurrentDomain.BaseDirectory + "\\Settings\\" + ExchangeName + "URLs.txt";
-            string pairs = AppDomain.CurrentDomain.BaseDirectory + "\\Settings\\" + ExchangeName + "Pairs.txt";
+            string mappings = AppDomain.CurrentDomain.BaseDirectory + "/Settings/" + ExchangeName + "JSONMappings.txt";
+            string urls = AppDomain.CurrentDomain.BaseDirectory + "/Settings/" + ExchangeName + "URLs.txt";
+            string pairs = AppDomain.CurrentDomain.BaseDirectory + "/Settings/" + ExchangeName + "Pairs.txt";
             string[][] map = GetMappingsFromFile(mappings);
             for(int i = 0; i < map.Length; i++)
             {
