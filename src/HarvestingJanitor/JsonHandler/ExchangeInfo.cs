@@ -66,7 +66,12 @@ namespace JsonHandler
                     o.Add(Pairs.Keys[i].Trim(), s);
                 } }
             else if (URLs.Keys.Contains("tickFull")) {
-                throw new Exception("Not implemented");
+                SortedList<string, int> allPairs = new SortedList<string, int>();
+                for (int i = 0; i < Pairs.Count; i++)
+                {
+                    allPairs.Add(Pairs.Keys[i], 0);
+                }
+                o = t.GetCurrentPricesAll(this.Pairs, allPairs);
             }
             return o;
         }
