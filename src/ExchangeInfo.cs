@@ -10,10 +10,10 @@ namespace JsonHandler
 
         public string Name
         {
-            get { return _ExchageName; }
-            set { _ExchageName = value; }
+            get { return _ExchangeName; }
+            set { _ExchangeName = value; }
         }
-        private string _ExchageName = "";
+        private string _ExchangeName = "";
 
         public SortedList<string, string> Pairs = new SortedList<string, string>();
         public SortedList<string, string> URLs = new SortedList<string, string>();
@@ -29,7 +29,7 @@ namespace JsonHandler
         /// <param name="ExchangeName">Type a 'Exchange Name'.</param>
         public ExchangeInfo(string ExchangeName)
         {
-            _ExchageName = ExchangeName;
+            _ExchangeName = ExchangeName;
         }
 
         /// <summary>

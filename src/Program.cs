@@ -217,7 +217,7 @@ namespace JsonHandler
                     {
                         for(int i = 0; i < entryItems.Length;i++)
                         {
-                            ExchangeInfo ei = GetExcangeInfo(entryItems[i].Trim());
+                            ExchangeInfo ei = GetExchangeInfo(entryItems[i].Trim());
                             gs.Exchanges.Add(ei);
                         }
                     }
@@ -253,7 +253,7 @@ namespace JsonHandler
             return gs;
         }
 
-        public static ExchangeInfo GetExcangeInfo(string ExchangeName)
+        public static ExchangeInfo GetExchangeInfo(string ExchangeName)
         {
             ExchangeInfo ei = new ExchangeInfo(ExchangeName);
             string mappings = AppDomain.CurrentDomain.BaseDirectory + "/Settings/" + ExchangeName + "JSONMappings.txt";
