@@ -9,7 +9,7 @@ namespace JsonHandler
 {
     public class GlobalSettings
     {
-        public List<string> ActivePairs = new List<string>();
+        public List<string> ActiveCurrencies = new List<string>();
         public List<string> MultiPairsActivePairs = new List<string>();
         public List<ExchangeInfo> Exchanges = new List<ExchangeInfo>();
         public List<string> MultiPairStarterCoins = new List<string>();
@@ -210,7 +210,7 @@ namespace JsonHandler
                     {
                         for (int i = 0; i < entryItems.Length; i++)
                         {
-                            gs.ActivePairs.Add(entryItems[i].Trim());
+                            gs.ActiveCurrencies.Add(entryItems[i].Trim());
                         }
                     }
                     else if (entry[0].Trim().ToLower() == "exchanges")

@@ -10,7 +10,7 @@ namespace JsonHandler.Tests
         public void LoadSettingsReadsTheShippedFiles()
         {
             GlobalSettings gs = Utils.LoadSettings();
-            Assert.Equal(new[] { "BTC", "ETH", "LTC", "XRP" }, gs.ActivePairs);
+            Assert.Equal(new[] { "BTC", "ETH", "LTC", "XRP" }, gs.ActiveCurrencies);
             Assert.Equal(new[] { "BTC" }, gs.MultiPairStarterCoins);
             Assert.Equal(3, gs.MultiPairMaxDepth);
             Assert.Equal(new[] { "BTC ETH LTC BTC", "BTC LTC ETH BTC" }, gs.MultiPairs.Select(p => string.Join(" ", p)));
