@@ -283,34 +283,25 @@ namespace JsonHandler
         }
         static List<List<string>> GetPossiblePaths(ref GlobalSettings g, string[] LinesList)
         {
-            string[] postPairings = new string[LinesList.Length - 1];
             SortedList<string, int> slCoinTypes = new SortedList<string, int>();
             for (int i = 1; i < LinesList.Length; i++)
             {
                 string[] Values = LinesList[i].Split(new string[] { ";" }, StringSplitOptions.None);
-                string[] TrimValues = new string[3];
-                for (int j = 0; j < TrimValues.Length; j++)
-                {
-                    TrimValues[j] = Values[j].Trim();
-                }
                 if (!slCoinTypes.Keys.Contains(Values[0].Trim().ToUpper()))
                 { slCoinTypes.Add(Values[0].Trim().ToUpper(), 0); }
                 if (!slCoinTypes.Keys.Contains(Values[1].Trim().ToUpper()))
                 { slCoinTypes.Add(Values[1].Trim().ToUpper(), 0); }
             }
-            CombinationGenerator<string> g2 = new CombinationGenerator<string>();
-            List<string> slCoinTypes2 = new List<string>();
             string[] strArray = new string[slCoinTypes.Count];
             for (int i = 0; i < slCoinTypes.Count; i++)
             {
-                slCoinTypes2.Add(slCoinTypes.Keys[i]);
                 strArray[i] = slCoinTypes.Keys[i];
             }
-            var d = EnumerableExtensions.Permutations(strArray).ToList();
+            var permutations = EnumerableExtensions.Permutations(strArray).ToList();
             List<List<string>> PossiblePathsRaw = new List<List<string>>();
-            for (int i = 0; i < d.Count; i++)
+            for (int i = 0; i < permutations.Count; i++)
             {
-                PossiblePathsRaw.Add(d[i].ToList());
+                PossiblePathsRaw.Add(permutations[i].ToList());
             }
             for (int i = PossiblePathsRaw.Count - 1; i >= 0; i--)
             {
