@@ -26,7 +26,7 @@ namespace JsonHandler
         /// <summary>
         /// Constructor
         /// </summary>
-        /// <param name="ExchangeName">Type a 'Exchange Name'.</param>
+        /// <param name="ExchangeName">The exchange's name, as Settings.txt lists it.</param>
         public ExchangeInfo(string ExchangeName)
         {
             _ExchangeName = ExchangeName;
@@ -42,9 +42,9 @@ namespace JsonHandler
             if (URLs.Keys.Contains("tick")) {
                 for (int i = 0; i < MultiPairs.Count; i++)
                 {
-                    decimal[] s = t.GetCurrentPrices(Pairs[MultiPairs.Keys[i].Trim()].Trim());
+                    decimal[] prices = t.GetCurrentPrices(Pairs[MultiPairs.Keys[i].Trim()].Trim());
 
-                    o.Add(MultiPairs.Keys[i].Trim(), s);
+                    o.Add(MultiPairs.Keys[i].Trim(), prices);
                 } }
             else if (URLs.Keys.Contains("tickFull")) {
                 o = t.GetCurrentPricesAll(this.Pairs, this.MultiPairs);
@@ -61,9 +61,9 @@ namespace JsonHandler
             if (URLs.Keys.Contains("tick")) {
                 for (int i = 0; i < Pairs.Count; i++)
                 {
-                    decimal[] s = t.GetCurrentPrices(Pairs[Pairs.Keys[i].Trim()].Trim());
+                    decimal[] prices = t.GetCurrentPrices(Pairs[Pairs.Keys[i].Trim()].Trim());
 
-                    o.Add(Pairs.Keys[i].Trim(), s);
+                    o.Add(Pairs.Keys[i].Trim(), prices);
                 } }
             else if (URLs.Keys.Contains("tickFull")) {
                 SortedList<string, int> allPairs = new SortedList<string, int>();

@@ -272,11 +272,11 @@ namespace JsonHandler
             string[][] ps = Utils.GetPairsFromFile(pairs);
             for (int i = 0; i < ps.Length; i++)
             {
-                string[] temps = ps[i][1].Split(new string[] { ";" }, StringSplitOptions.None);
-                ei.Pairs.Add(ps[i][0].Trim(), (temps[0]).Trim());
-                if (temps[1].Trim().ToLower() == "markets-y")
+                string[] pairSettings = ps[i][1].Split(new string[] { ";" }, StringSplitOptions.None);
+                ei.Pairs.Add(ps[i][0].Trim(), pairSettings[0].Trim());
+                if (pairSettings[1].Trim().ToLower() == "markets-y")
                 { ei.MarketPairs.Add(ps[i][0], 0); }
-                if(temps[2].Trim().ToLower() == "multi-y")
+                if(pairSettings[2].Trim().ToLower() == "multi-y")
                 { ei.MultiPairs.Add(ps[i][0], 0); }
             }            
             return ei;
